@@ -169,7 +169,7 @@ namespace TalraVio.views
             boxChannelInfo.FormattedText = formatted;
 
             lblSignal.Text = Messages.Get((city.ChDigital > 0) ?
-                UIMessage.SIGNAL_SCREEN_SIGNAL_AVAILABLE : UIMessage.SIGNAL_SCREEN_SIGNAL_NOT_AVAILABLE);
+                UIMessage.SIGNAL_SCREEN_DIGITAL_SIGNAL : UIMessage.SIGNAL_SCREEN_ANALOG_SIGNAL);
  
             lblSignalInfo.FormattedText = Messages.GetFormatted(UIMessage.SIGNAL_SCREEN_SIGNAL_INFO,
                                                                lblSignalInfo.FontSize, city.TransitionDate);

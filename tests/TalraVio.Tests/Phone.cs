@@ -42,7 +42,15 @@ namespace TalraVio.Tests {
 			return Take ();
 		}
 
-		public JObject Database => JObject.Parse (File.ReadAllText (Path.Combine (Folder, DatabaseService.FILE)));
+		public JObject Database {
+			get { return JObject.Parse (File.ReadAllText (Path.Combine (Folder, DatabaseService.FILE))); }
+			set { File.WriteAllText (Path.Combine (Folder, DatabaseService.FILE), value.ToString ()); }
+		}
+
+		/// <summary>
+		/// The profile of the one signed-up user.
+		/// </summary>
+		public JToken Profile => ((JProperty)Database ["users"].First).Value ["profile"];
 
 		string Take () {
 			var text = output.ToString ();

@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using TalraVio.ui;
 
+[assembly: ExportRenderer(typeof(CityPicker), typeof(TalraVio.Droid.CityPickerRenderer))]
+
 namespace TalraVio.Droid
 {
 	/// <summary>

@@ -65,7 +65,7 @@ namespace TalraVio.Droid
             base.OnActivityResult(requestCode, resultCode, data);
             // Sign-in results come back through this activity, so each one is passed to the auth
             // callback handler.
-            AuthService.CallbackHandler.OnActivityResult(requestCode, resultCode, data);
+            AuthService.CallbackHandler.OnActivityResult(requestCode, (int)resultCode, data);
         }
 
 

@@ -3,6 +3,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
+using TalraVio;
 using TalraVio.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android.AppCompat;

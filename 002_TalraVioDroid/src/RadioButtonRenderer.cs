@@ -7,6 +7,7 @@ using TalraVio.Droid;
 using TalraVio.ui;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using RadioButton = TalraVio.ui.RadioButton;
 
 
 [assembly: ExportRenderer(typeof(RadioButton), typeof(RadioButtonRenderer))]

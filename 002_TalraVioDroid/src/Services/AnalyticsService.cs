@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using TalraVio.core.services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalraVio.Droid.Services.AnalyticsService))]
+
 namespace TalraVio.Droid.Services
 {
     /// <summary>

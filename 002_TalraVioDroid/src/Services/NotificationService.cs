@@ -10,6 +10,8 @@ using Android.App;
 using Android;
 using Java.Lang;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalraVio.Droid.Services.NotificationService))]
+
 namespace TalraVio.Droid.Services
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Android.Runtime;
 using Firebase.Auth;
 using TalraVio.core.models;
@@ -35,19 +36,9 @@ namespace TalraVio.service
 
         public async void CreateUserWithEmail(string name, string email, string cityId, string gender, Action<AuthCreateUserStatus, UserProfile> callback)
         {
-            try
+            // The form asks no password, so the account gets a random one.
+            if (!await SignedIn(FirebaseAuth.Instance.CreateUserWithEmailAndPasswordAsync(email, Guid.NewGuid().ToString("N")), callback))
             {
-                // The form asks no password, so the account gets a random one.
-                await FirebaseAuth.Instance.CreateUserWithEmailAndPasswordAsync(email, Guid.NewGuid().ToString("N"));
-            }
-            catch (FirebaseAuthUserCollisionException)
-            {
-                callback(AuthCreateUserStatus.UserAlreadyExists, null);
-                return;
-            }
-            catch (Exception)
-            {
-                callback(AuthCreateUserStatus.Error, null);
                 return;
             }
 
@@ -74,18 +65,8 @@ namespace TalraVio.service
         /// </summary>
         static async void SignInWithFacebook(LoginResult login, Action<AuthCreateUserStatus, UserProfile> callback)
         {
-            try
+            if (!await SignedIn(FirebaseAuth.Instance.SignInWithCredentialAsync(FacebookAuthProvider.GetCredential(login.AccessToken.Token)), callback))
             {
-                await FirebaseAuth.Instance.SignInWithCredentialAsync(FacebookAuthProvider.GetCredential(login.AccessToken.Token));
-            }
-            catch (FirebaseAuthUserCollisionException)
-            {
-                callback(AuthCreateUserStatus.UserAlreadyExists, null);
-                return;
-            }
-            catch (Exception)
-            {
-                callback(AuthCreateUserStatus.Error, null);
                 return;
             }
 
@@ -105,6 +86,28 @@ namespace TalraVio.service
                     callback(AuthCreateUserStatus.OK, created);
                 });
             });
+        }
+
+        /// <summary>
+        /// Waits for the Firebase sign-in; when it fails, answers UserAlreadyExists for an account
+        /// that is already there, else Error.
+        /// </summary>
+        static async Task<bool> SignedIn(Task signIn, Action<AuthCreateUserStatus, UserProfile> callback)
+        {
+            try
+            {
+                await signIn;
+                return true;
+            }
+            catch (FirebaseAuthUserCollisionException)
+            {
+                callback(AuthCreateUserStatus.UserAlreadyExists, null);
+            }
+            catch (Exception)
+            {
+                callback(AuthCreateUserStatus.Error, null);
+            }
+            return false;
         }
 
         class FacebookCallback : Java.Lang.Object, IFacebookCallback

@@ -117,7 +117,7 @@ namespace TalraVio.StandIn {
 		public void CreateUserWithFacebook (Action<AuthCreateUserStatus, UserProfile> callback) {
 			var account = Environment.GetEnvironmentVariable ("TALRAVIO_FACEBOOK");
 			var match = Regex.Match (account ?? string.Empty, @"^\s*(\S.*?)\s*<([^<>\s]+@[^<>\s]+)>\s*$");
-			if (string.IsNullOrWhiteSpace (account) || !match.Success) {
+			if (!match.Success) {
 				var status = string.IsNullOrWhiteSpace (account) ? AuthCreateUserStatus.UserCancelled : AuthCreateUserStatus.Error;
 				Device.BeginInvokeOnMainThread (() => callback (status, null));
 				return;

@@ -67,6 +67,14 @@ namespace TalraVio.Tests {
 		public void EmailSignUpNeedsEveryFieldThenSavesTheProfileAndShowsItsCity () {
 			using (var phone = new Phone ()) {
 				phone.Start ();
+				var seed = phone.Database;
+				var noCities = phone.Database;
+				noCities.Remove ("cities");
+				phone.Database = noCities;
+				Assert.Contains ("3. []\n", phone.Do ("tap 1"));
+				phone.Do ("back");
+				phone.Database = seed;
+
 				var form = phone.Do ("tap 1");
 				Assert.Contains ("analytics: NewUserView {}", form);
 				Assert.Contains ("3. [Campinas]", form);
@@ -124,6 +132,12 @@ namespace TalraVio.Tests {
 				var channel = phone.Do ("tap 3", "tap 1");
 				Assert.Contains ("São Carlos\nCanal 11\n", channel);
 				Assert.Equal ("sc", (string)phone.Profile ["current_city_id"]);
+
+				var database = phone.Database;
+				database.Remove ("cities");
+				phone.Database = database;
+				Assert.Contains ("São Carlos\nCanal 11\n", phone.Do ("tap 2"));
+				Assert.Equal ("sc", (string)phone.Profile ["current_city_id"]);
 			}
 		}
 
@@ -177,6 +191,11 @@ namespace TalraVio.Tests {
 				var screen = phone.Start ();
 				Assert.Contains ("analytics: ChannelView {City=Franca}", screen);
 				Assert.Contains ("Franca\nCanal 6\n", screen);
+
+				var database = phone.Database;
+				((JProperty)database ["users"].First).Value ["profile"] ["current_city_id"] = "gone";
+				phone.Database = database;
+				Assert.Contains ("3. [Continuar sem cadastro]", phone.Start ());
 			}
 		}
 	}

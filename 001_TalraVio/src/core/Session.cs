@@ -129,8 +129,13 @@ namespace TalraVio.core
 		public static void QueryCityInfo (Action<CityInfo> callback)
 		{
 			// Database keys are copied into CityId because the stored details don't carry their
-			// own key. Assumes result and CityList are not null.
+			// own key. A failed query, or one with no city list, calls back with null.
 			DatabaseService.Instance.Query<CityInfo> ("cities", delegate (CityInfo result, bool hasErrors) {
+				if (hasErrors || result == null || result.CityList == null) {
+					callback (null);
+					return;
+				}
+
 				// Set the key used to access the CityDetails in the database.
 				foreach (var p in result.CityList) {
 					p.Value.CityId = p.Key;
@@ -149,8 +154,10 @@ namespace TalraVio.core
         {
             var path = String.Format ("cities/city_list/{0}", cityId);
             DatabaseService.Instance.Query<CityDetails> (path, delegate (CityDetails result, bool hasErrors) {
-                // Assumes the query returns a non-null result even for an unknown id.
-                result.CityId = cityId;
+                // An unknown id or a failed query calls back with null.
+                if (result != null) {
+                    result.CityId = cityId;
+                }
 
                 callback (result);
             });

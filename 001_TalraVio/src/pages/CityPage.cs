@@ -60,12 +60,17 @@ namespace TalraVio.pages {
 
 		/// <summary>
 		/// The query starts on a worker thread, while UI updates are marshalled back to the main
-		/// thread.
+		/// thread. With no cities the chooser closes and the city stays as it was.
 		/// </summary>
 		private void LoadCities () {
 			Task.Run (() => {
 				Session.QueryCityInfo ((CityInfo cityInfo) => {
 					Device.BeginInvokeOnMainThread(() => {
+						if (cityInfo == null) {
+							Navigation.PopModalAsync ();
+							return;
+						}
+
 						mainView.SetCityInfo(cityInfo);
 
 						spinner.IsVisible = false;

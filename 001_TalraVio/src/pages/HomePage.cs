@@ -58,9 +58,10 @@ namespace TalraVio.pages {
 			if (Session.HasSelectedCity) {
 				bool userMustAnswerQuiz = Session.UserMustAnswerQuiz;
 
-				// Not awaited: the channel view appears whenever the city query calls back.
+				// Not awaited: the channel view appears whenever the city query calls back. A city
+				// that is not in the list shows the home view, as no city does.
 				Session.QuerySingleCity (Session.CurrentCityId, (city) => {
-					this.SetCurrentView (new ChannelView(city));
+					this.SetCurrentView (city == null ? new HomeView () : (View)new ChannelView(city));
 				});
 
 				return;

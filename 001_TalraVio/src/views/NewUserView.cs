@@ -65,13 +65,13 @@ namespace TalraVio.views {
 			this.Children.Add (lblCity);
 
 			// The city list needs a selected city to open on, so the picker starts on the default
-			// city.
+			// city; with no cities it starts empty.
 			pckCity = new CityPicker ();
 			this.Children.Add (pckCity);
 
 			Session.QueryCityInfo ((CityInfo cityInfo) => {
 				Device.BeginInvokeOnMainThread (() => {
-					pckCity.SelectedCity = cityInfo.CityList [cityInfo.DefaultCity];
+					pckCity.SelectedCity = cityInfo?.CityList [cityInfo.DefaultCity];
 				});
 			});
 

@@ -161,6 +161,11 @@ namespace TalraVio.Tests {
 				phone.Do ("tap 1", "tap 1", "tap 1", "tap 1");
 				answers = phone.Database ["users_anonymous"] [File.ReadAllText (Path.Combine (phone.Folder, "deviceid.txt"))] ["answers"];
 				Assert.Equal ("{\"intro\":\"started\",\"antenna\":\"yes\",\"tv\":\"yes\"}", answers.ToString (Formatting.None));
+
+				var database = phone.Database;
+				database.Remove ("questions");
+				phone.Database = database;
+				Assert.Contains ("Campinas\nCanal 7.1\n", phone.Do ("tap 1"));
 			}
 		}
 

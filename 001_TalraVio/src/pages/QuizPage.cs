@@ -39,6 +39,12 @@ namespace TalraVio.pages {
 			this.quizViewer = new AbsoluteLayout ();
 
 			DatabaseService.Instance.Query<Questions>("questions", (result, hasErrors) => {
+				// Without questions there is no quiz: back to the page that opened it.
+				if (hasErrors || result == null || result.QuestionList == null) {
+					Device.BeginInvokeOnMainThread(() => { Navigation.PopAsync(); });
+					return;
+				}
+
 				questionData = result;
 
 				foreach (var kvp in questionData.QuestionList) {

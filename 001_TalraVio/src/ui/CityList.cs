@@ -33,6 +33,7 @@ namespace TalraVio.ui
 		private Dictionary<string,CityGroupList> dicSections = new Dictionary<string, CityGroupList>();
 		private string selectedCityId;
 		private string cityFilter;
+		private int filterRun;
 
 		public CityList ()
 		{
@@ -74,9 +75,8 @@ namespace TalraVio.ui
 
 			foreach (var p in dicSections) {
 				p.Value.Sort ((CityDetails cityA, CityDetails cityB) => {
-					// Stations sort first, the rest by name. The comparer assumes one station per
-					// group.
-					return cityA.IsEmissora ? -1 : cityB.IsEmissora ? 1 : string.Compare (cityA.City, cityB.City);
+					// Stations sort first, the rest by name.
+					return cityA.IsEmissora != cityB.IsEmissora ? (cityA.IsEmissora ? -1 : 1) : string.Compare (cityA.City, cityB.City);
 				});
 			}
 
@@ -85,7 +85,10 @@ namespace TalraVio.ui
 
 		void CreateTableCells ()
 		{
-			// Filtering runs off the UI thread; ItemsSource is only set back on the main thread.
+			// Filtering runs off the UI thread on a copy of the groups; ItemsSource is only set
+			// back on the main thread, and only by the newest run.
+			var sections = new Dictionary<string, CityGroupList> (dicSections);
+			var run = ++filterRun;
 			Task.Run (() => {
 				var visibleSections = new List<CityGroupList> ();
 				var util = Util.UtilityService;
@@ -93,7 +96,7 @@ namespace TalraVio.ui
 				// An empty or blank filter shows every city.
 				var filter = util.RemoveDiacritics (cityFilter ?? string.Empty).Trim();
 
-				foreach (var p in dicSections) {
+				foreach (var p in sections) {
 					var sectionList = p.Value;
 					var visibleSection = new CityGroupList{
 						GroupName = sectionList.GroupName.ToUpper()
@@ -118,7 +121,9 @@ namespace TalraVio.ui
 				});
 
 				Device.BeginInvokeOnMainThread(() => {
-					ItemsSource = visibleSections;
+					if (run == filterRun) {
+						ItemsSource = visibleSections;
+					}
 				});
 			});
 		}

@@ -45,9 +45,14 @@ namespace TalraVio.Droid
                     dButtonIconBackground.Paint.Color = Util.ToAndroidColor(ourButton.IconBackgroundColor); 
                     Control.Overlay.Add(dButtonIconBackground);
 
-                    // Resolves the drawable by name at run time; an unknown name gives 0.
+                    // Resolves the drawable by name at run time; an unknown name gives 0, no
+                    // bitmap and so no icon.
                     var rId = this.Context.Resources.GetIdentifier(ourButton.IconResource, "drawable", this.Context.PackageName);
                     Android.Graphics.Bitmap bitmap = BitmapFactory.DecodeResource(this.Context.Resources, rId);
+                    if (bitmap == null)
+                    {
+                        return;
+                    }
                     // Clamp tiling means areas outside the bitmap repeat its edge pixels instead
                     // of tiling the image.
                     bitmapShader = new BitmapShader(bitmap,Shader.TileMode.Clamp, Shader.TileMode.Clamp);

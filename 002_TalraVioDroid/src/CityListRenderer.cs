@@ -125,6 +125,7 @@ namespace TalraVio.Droid
             // Reads colorAccent from the context theme to tint the check mark.
             TypedArray attributes = context.ObtainStyledAttributes(typedValue.Data, new int[] { Resource.Attribute.colorAccent });
             Android.Graphics.Color color = attributes.GetColor(0, 0);
+            attributes.Recycle();
             img.SetColorFilter(color);
 
             return img;

@@ -86,9 +86,14 @@ namespace TalraVio.Droid
             if (changed && toolbar != null)
             {
                 var bitmap = BitmapFactory.DecodeResource(this.Resources, Resource.Drawable.back_btn);
-                // Target height is the toolbar height less 20, converted from dp; the width
-                // follows the same scale to keep the aspect ratio.
-                float height = Util.DpToPixels(this.Context, toolbar.Height - 20);
+                // Target height is the toolbar's pixel height less 20 dp; the width follows the
+                // same scale to keep the aspect ratio. A toolbar no taller than that keeps its
+                // background.
+                float height = toolbar.Height - Util.DpToPixels(this.Context, 20);
+                if (height < 1)
+                {
+                    return;
+                }
                 float scale = (height / bitmap.Height);
                 int width = (int)Math.Round(scale * bitmap.Width);
                 int newHeight = (int)Math.Round(scale * bitmap.Height);

@@ -76,8 +76,7 @@ namespace TalraVio.Droid
         }
 
         /// <summary>
-        /// Builds a new Paint on every access; bold-italic falls back to Normal because only the
-        /// single flags are matched.
+        /// Builds a new Paint on every access, in the typeface style of the font attributes.
         /// </summary>
         private Paint GetPaint
         {
@@ -91,6 +90,9 @@ namespace TalraVio.Droid
                         break;
                     case FontAttributes.Italic:
                         typefaceStyle = TypefaceStyle.Italic;
+                        break;
+                    case FontAttributes.Bold | FontAttributes.Italic:
+                        typefaceStyle = TypefaceStyle.BoldItalic;
                         break;
                 }
                 var face = Typeface.Create(this.Element.FontFamily, typefaceStyle);
@@ -167,11 +169,12 @@ namespace TalraVio.Droid
         {
             bool down = e.Action == MotionEventActions.Down;
             bool up = e.Action == MotionEventActions.Up;
-            if (down || up)
+            bool cancel = e.Action == MotionEventActions.Cancel;
+            if (down || up || cancel)
             {
-                // Down sets the pressed state, Up clears it and checks the element; moves and
-                // cancels leave the state unchanged.
-                this.isHighlighted = !up;
+                // Down sets the pressed state, Up clears it and checks the element, Cancel only
+                // clears it; moves leave the state unchanged.
+                this.isHighlighted = down;
                 if (up)
                 {
                     this.Element.Checked = true;

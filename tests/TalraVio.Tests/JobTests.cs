@@ -72,6 +72,7 @@ namespace TalraVio.Tests {
 				noCities.Remove ("cities");
 				phone.Database = noCities;
 				Assert.Contains ("3. []\n", phone.Do ("tap 1"));
+				Assert.Contains ("3. []\n", phone.Do ("tap 3"));
 				phone.Do ("back");
 				phone.Database = seed;
 

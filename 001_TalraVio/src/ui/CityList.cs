@@ -167,8 +167,8 @@ namespace TalraVio.ui
 				return null;
 			}
 			set { 
-				// Throws on a null value, since CityId is read straight from it.
-				SelectedCityId = value.CityId;
+				// A null value clears the selection.
+				SelectedCityId = value?.CityId;
 			}
 		}
 

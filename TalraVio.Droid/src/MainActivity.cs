@@ -78,9 +78,9 @@ namespace TalraVio.Droid
             if (Xamarin.Forms.Application.Current.MainPage is MainPage mp)
             {
 
-                if (mp.CurrentPage is BasePage base_page)
+                if (mp.CurrentPage is BasePage basePage)
                 {
-                    if (!base_page.OnNavigateBack())
+                    if (!basePage.OnNavigateBack())
                     {
                         return;
                     }

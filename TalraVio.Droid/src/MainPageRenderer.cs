@@ -65,9 +65,9 @@ namespace TalraVio.Droid
             var page = this.Element as MainPage;
             if (page != null)
             {
-                var homePage = page.CurrentPage as BasePage;
+                var currentPage = page.CurrentPage as BasePage;
                 // The current page can veto going back by returning false from OnNavigateBack.
-                if (homePage != null && !homePage.OnNavigateBack())
+                if (currentPage != null && !currentPage.OnNavigateBack())
                 {
                     return;
                 }

@@ -26,20 +26,19 @@ namespace TalraVio.Droid.Services
 
         public static void Init(Android.App.Activity activity)
         {
-            // Despite its name, true means no "[DEFAULT]" app exists yet, so initialization is
-            // still needed.
-            bool foundInstance = true;
+            // Stays true while no "[DEFAULT]" app exists, so initialization is still needed.
+            bool missingInstance = true;
 
             var apps = Firebase.FirebaseApp.GetApps(activity);
             foreach (var app in apps)
             {
                 if (app.Name == FB_APP_NAME)
                 {
-                    foundInstance = false;
+                    missingInstance = false;
                     break;
                 }
             }
-            if (foundInstance)
+            if (missingInstance)
             {
                 Firebase.FirebaseApp.InitializeApp(activity.ApplicationContext);
             }

@@ -55,8 +55,8 @@ namespace TalraVio.core
 		{
 			// Query the default city and create an empty
 			// profile.
-			DependencyService.Get <IDatabaseService> ().Query<string>("cities/default_city", delegate(string defaultCityId, bool hasErros) {
-				// hasErros is ignored, so on failure the anonymous profile may get a null city.
+			DependencyService.Get <IDatabaseService> ().Query<string>("cities/default_city", delegate(string defaultCityId, bool hasErrors) {
+				// hasErrors is ignored, so on failure the anonymous profile may get a null city.
 				currentUser = UserProfile.Anonymous (defaultCityId);
 				callback ();
 			});
@@ -98,8 +98,7 @@ namespace TalraVio.core
 		}
 
 		/// <summary>
-		/// Checks to see if the user is required to answer the quiz
-		/// before leaving the horoscope page.
+		/// Checks to see if the user is required to answer the quiz.
 		/// </summary>
 		/// <value><c>true</c> if user must answer quiz; otherwise, <c>false</c>.</value>
 		public static bool UserMustAnswerQuiz {
@@ -178,7 +177,7 @@ namespace TalraVio.core
         			return;
     			}
 
-    			database.Query<UserProfile> ("users/$uid/profile", delegate(UserProfile result, bool hasErros) {
+    			database.Query<UserProfile> ("users/$uid/profile", delegate(UserProfile result, bool hasErrors) {
     				currentUser = result;
         			callback ();
     			});
@@ -238,9 +237,9 @@ namespace TalraVio.core
 			// Find parent page
 			var parent = element;
 			while (parent != null) {
-				var cakePage = parent as BasePage;
-				if (cakePage != null) {
-					cakePage.IsBusyLoading = isLoading;
+				var basePage = parent as BasePage;
+				if (basePage != null) {
+					basePage.IsBusyLoading = isLoading;
 					return;
 				}
 

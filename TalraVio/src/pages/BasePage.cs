@@ -106,19 +106,19 @@ namespace TalraVio.pages {
 			AbsoluteLayout.SetLayoutBounds (vwLoading, new Rectangle (0, 0, 1, 1));
 			innerLayout.Children.Add (vwLoading);
 
-			var indChat = new ActivityIndicator ();
-			indChat.IsRunning = true;
-			indChat.Margin = new Thickness (50);
-			vwLoading.Children.Add (indChat);
+			var aiBusyLoading = new ActivityIndicator ();
+			aiBusyLoading.IsRunning = true;
+			aiBusyLoading.Margin = new Thickness (50);
+			vwLoading.Children.Add (aiBusyLoading);
 
 			// Added after the header and spinner, so it sits below them in the stack.
 			mainLayout.Children.Add (innerLayout);
 
 			// On Android both spinners are white and the overlay spinner has a fixed 60x60 size.
 			if (Device.RuntimePlatform == Device.Android) {
-				indChat.HeightRequest = 60.0;
-				indChat.WidthRequest = 60.0;
-				indChat.Color = Color.White;
+				aiBusyLoading.HeightRequest = 60.0;
+				aiBusyLoading.WidthRequest = 60.0;
+				aiBusyLoading.Color = Color.White;
 				aiLoading.Color = Color.White;
 			}
 

@@ -76,7 +76,7 @@ namespace TalraVio.ui
                     FontFamily = OnPlatform("HelveticaNeue-Bold", "sans-serif");
                     // The Android family has no bold variant, so the bold attribute is set as
                     // well.
-                    if (Device.RuntimePlatform == "Android")
+                    if (Device.RuntimePlatform == Device.Android)
                         FontAttributes = FontAttributes.Bold;
                     FontSize = isBigScreen ? 16 : 14;
                     break;

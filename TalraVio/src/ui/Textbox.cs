@@ -19,7 +19,7 @@ namespace TalraVio.ui
 		public Textbox ()
 		{
 			// Only Android gets a fixed 30 height; other platforms keep the default Entry height.
-			if (Device.RuntimePlatform == "Android") {
+			if (Device.RuntimePlatform == Device.Android) {
 				HeightRequest = 30;
 			}
 		}

@@ -88,7 +88,7 @@ namespace TalraVio.Droid
 			{
                 // Only a List<CityGroupList> is understood; any other ItemsSource shows an empty
                 // list.
-                var cityList = ((CityListRenderer)this.renderer).Element.ItemsSource as List<CityGroupList>;
+                var cityList = this.renderer.Element.ItemsSource as List<CityGroupList>;
                 if (cityList == null)
                     return 0;
 
@@ -138,7 +138,7 @@ namespace TalraVio.Droid
         /// </summary>
         private string GetItemInPosition(int position, out CityGroupList group, out CityDetails city)
         {
-            var cityList = ((CityListRenderer)this.renderer).Element.ItemsSource as List<CityGroupList>;
+            var cityList = this.renderer.Element.ItemsSource as List<CityGroupList>;
             var count = 0;
             group = null;
             city = null;
@@ -159,8 +159,7 @@ namespace TalraVio.Droid
                 count = nextCount;
             }
 
-            var cityId = (((CityListRenderer)this.renderer).Element as CityList).SelectedCityId;
-            return cityId;
+            return (this.renderer.Element as CityList).SelectedCityId;
         }
 
         /// <summary>

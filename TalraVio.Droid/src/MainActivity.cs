@@ -54,10 +54,7 @@ namespace TalraVio.Droid
         {
             base.OnResume();
 
-            Android.Graphics.Drawables.ColorDrawable colorDrawable
-           = new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White);
-
-            Window.SetBackgroundDrawable(colorDrawable);
+            Window.SetBackgroundDrawable(new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White));
         }
 
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
@@ -98,8 +95,7 @@ namespace TalraVio.Droid
         {
             base.OnTokenRefresh();
 
-            FirebaseInstanceId instanceId = FirebaseInstanceId.Instance;
-            string refreshedToken = instanceId.Token;
+            string refreshedToken = FirebaseInstanceId.Instance.Token;
 
             System.Console.WriteLine("Refreshed token: " + refreshedToken);
         }

@@ -40,9 +40,7 @@ namespace TalraVio.Droid
                 {
                     return null;
                 }
-                var value = toolbarField.GetValue(this);
-                var toolbar = value as Android.Support.V7.Widget.Toolbar;
-                return toolbar;
+                return toolbarField.GetValue(this) as Android.Support.V7.Widget.Toolbar;
             }
         }
 

@@ -28,9 +28,8 @@ namespace TalraVio.Droid
 
 			if (e.NewElement != null)
 			{
-                var ourButton = e.NewElement as QuizImage;
                 // Fixes every QuizImage at 120 units tall.
-                ourButton.HeightRequest = 120;
+                e.NewElement.HeightRequest = 120;
             }
 		}
 
@@ -43,7 +42,7 @@ namespace TalraVio.Droid
             BitmapDrawable drawable = Control.Drawable as BitmapDrawable;
             if (drawable != null)
             {
-                Bitmap bitmap = ((BitmapDrawable)Control.Drawable).Bitmap;
+                Bitmap bitmap = drawable.Bitmap;
 
                 BitmapShader shader = new BitmapShader(bitmap, Shader.TileMode.Clamp, Shader.TileMode.Clamp);
 

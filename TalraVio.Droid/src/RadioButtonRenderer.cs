@@ -65,7 +65,7 @@ namespace TalraVio.Droid
             Paint.FontMetrics metrics = textPaint.GetFontMetrics();
             float baseSpacing = Math.Abs(metrics.Ascent - metrics.Descent);
             float outerMarginHeight = baseSpacing * RadioButtonRenderer.OUTER_MARKER;
-            float markerSize = (float)(baseSpacing - (2 * outerMarginHeight));
+            float markerSize = baseSpacing - (2 * outerMarginHeight);
 
             Size result = new Size(
                 Math.Max((float)baseRequest.Width, textWidth + (3 * pixels) + markerSize),
@@ -100,7 +100,7 @@ namespace TalraVio.Droid
                 textPaint.SetTypeface(face);
                 textPaint.Color = Android.Graphics.Color.White;
                 // FontSize is truncated to whole dp before conversion.
-                textPaint.TextSize = (float)Util.DpToPixels(this.Context, (int)this.Element.FontSize);
+                textPaint.TextSize = Util.DpToPixels(this.Context, (int)this.Element.FontSize);
 
                 return textPaint;
             }
@@ -135,9 +135,9 @@ namespace TalraVio.Droid
             // feedback.
             float innerMarginHeight = baseSpacing * (isHighlighted ? RadioButtonRenderer.INNER_MARKER_HIGHLIGHTED : RadioButtonRenderer.INNER_MARKER);
 
-            float circleSize = (float)(baseSpacing - (2 * outerMarginHeight));
+            float circleSize = baseSpacing - (2 * outerMarginHeight);
             float circleLeft = pixels;
-            float circleTop = ((float)this.Height - circleSize) / 2;
+            float circleTop = (this.Height - circleSize) / 2;
             RectF rectF = new RectF(circleLeft, circleTop, circleLeft + circleSize, circleTop + circleSize);
             canvas.DrawOval(rectF, textPaint);
 
@@ -155,9 +155,9 @@ namespace TalraVio.Droid
 
             if (this.Element.Checked || this.isHighlighted)
             {
-                float innerSize = (float)(baseSpacing - (2 * innerMarginHeight));
+                float innerSize = baseSpacing - (2 * innerMarginHeight);
                 float innerDotLeft = pixels + (circleSize - innerSize) / 2;
-                float innerDotTop = ((float)this.Height - innerSize) / 2;
+                float innerDotTop = (this.Height - innerSize) / 2;
 
                 RectF innerDot = new RectF(innerDotLeft, innerDotTop, innerDotLeft + innerSize, innerDotTop + innerSize);
                 textPaint.SetARGB(255, 255, 127, 42);

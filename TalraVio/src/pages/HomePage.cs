@@ -56,8 +56,6 @@ namespace TalraVio.pages {
 		private async Task LoadView() {
 			// if non anonymous user
 			if (Session.HasSelectedCity) {
-				bool userMustAnswerQuiz = Session.UserMustAnswerQuiz;
-
 				// Not awaited: the channel view appears whenever the city query calls back. A city
 				// that is not in the list shows the home view, as no city does.
 				Session.QuerySingleCity (Session.CurrentCityId, (city) => {
